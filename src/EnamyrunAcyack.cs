@@ -1,0 +1,44 @@
+using UnityEngine;
+
+/// <summary>
+/// Charging attacker body: touching the player costs 100 HP and kills them when HP is at 0 or
+/// below.
+/// </summary>
+public class EnamyrunAcyack : MonoBehaviour
+{
+    public GameObject instanceefct;
+    float focere = 5000;
+    float focereposition = 1;
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+
+    void OnCollisionEnter2D(Collision2D coll)
+    {
+        if (coll.gameObject.tag == "playerbody")
+        {
+           Debug.Log("DDDD");
+              if (coll.transform.root.gameObject.GetComponent<Controil>())
+            {
+                // The player's Controil is looked up from the root of the hit part, because the
+                // collider is on a child body part.
+                coll.transform.root.gameObject.GetComponent<Controil>().checkDie -= 100;
+                if (coll.transform.root.gameObject.GetComponent<Controil>().checkDie <= 0)
+                {
+                    // Sends the negative HP left to the slider animation to empty it before OnDie.
+                    Uimanager.instance.StartCoroutine(Uimanager.instance.ChanGevalueSlide(Controil.instance.checkDie));
+                    coll.transform.root.gameObject.GetComponent<Controil>().OnDie();
+                    coll.gameObject.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(UnityEngine.Random.Range(-focere, focere), UnityEngine.Random.Range(-focere, focere)), new Vector2(UnityEngine.Random.Range(-focereposition, focereposition), UnityEngine.Random.Range(-focereposition, focereposition)));
+                }
+            }
+            Manageritem.instance.CheckHp(transform.position);
+            GameObject effct = Instantiate(instanceefct, transform.position, Quaternion.identity) as GameObject;
+            Destroy(effct, 1);
+        }
+
+    }
+
+}
