@@ -47,6 +47,7 @@ public class Controil : MonoBehaviour {
 		// transform.
 		PointCheck.transform.SetParent (null);
 		transform.position = Uimanager.instance.positionplayer.position;
+		SetArChed ();
 	}
 
 	public int checkDie = 100;
