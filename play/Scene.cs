@@ -99,6 +99,8 @@ public static class Scene
     {
         GameObject root = Prefab("Player", "Untagged");
         Controil player = root.AddComponent<Controil>();
+        // Two touches: a runner's first touch is survived, so the hp pickup can come back.
+        player.checkDie = 200;
         player.AllBody = new List<GameObject> {
             Part(root, "Torso", 0, 0, 0.6f, 1.2f, "playerbody", false, "body"),
             Part(root, "Head", 0, 0.85f, 0.4f, 0.4f, "playerbody", true, "limb"),
@@ -111,7 +113,7 @@ public static class Scene
         player.ob = Make("String", pull.transform, 0, 0).transform;
         player.cung.GetComponent<Canhcung>().tagetdich = player.ob.gameObject;
         player.parenachy = Make("ArrowHolder", player.parent, 0, 0).transform;
-        player.arrchy = Arrow(Make("Arrow", player.parenachy, 0.25f, 0, "destroid"));
+        player.arrchy = Arrow(Make("Arrow", player.parenachy, 0.25f, 0));
         player.arrchy.transform.localPosition = new Vector3(0.25f, 0, 0.385f);
         player.arrchy.transform.localEulerAngles = new Vector3(0, 90, 0);
         player.arrchypreabfab = Arrow(Prefab("Arrow", "destroid"));

@@ -101,7 +101,7 @@ namespace UnityEngine
             }
         }
 
-        static float Deg(double r) { double d = r * 180 / Math.PI % 360; if (d < 0) d += 360; return (float)(d > 359.9995 ? 0 : d); }
+        static float Deg(double r) { double d = r * 180 / Math.PI % 360; if (d <= 0) d += 360; return (float)(d > 359.9995 ? 0 : d); }
 
         /// <summary>The rotation whose z axis looks along forward, with y toward up.</summary>
         public static Quaternion LookRotation(Vector3 forward)
