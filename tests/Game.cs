@@ -14,16 +14,17 @@ public sealed class Game : IDisposable
 {
     readonly StringWriter output = new StringWriter();
     readonly TextWriter console = Console.Out;
-    public readonly string prefs;
+    readonly string ownPrefs;
 
+    /// <summary>A new PlayerPrefs file of its own, unless prefs names one to start from.</summary>
     public Game(string prefs = null)
     {
-        this.prefs = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
-        PlayerPrefs.file = this.prefs;
+        PlayerPrefs.file = prefs ?? (ownPrefs = NewFile());
         Console.SetOut(output);
         Scene.Load(7);
     }
 
+    public static string NewFile() => Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
     public string Output => output.ToString();
     public static Uimanager Ui => Uimanager.instance;
     public static EnamyShoot[] Archers => UnityEngine.Object.FindObjectsOfType<EnamyShoot>();
@@ -59,12 +60,33 @@ public sealed class Game : IDisposable
         Engine.Step();
     }
 
+    /// <summary>Runs frames until an archer that is alive (and fits) is on screen.</summary>
+    public EnamyShoot WaitForArcher(Func<EnamyShoot, bool> fits = null)
+    {
+        for (int i = 0; i < 5000; i++, Engine.Step())
+        {
+            EnamyShoot archer = Archers.FirstOrDefault(a => !a.isdie && (fits == null || fits(a)));
+            if (archer) return archer;
+        }
+        throw new Exception("no archer came");
+    }
+
+    /// <summary>A runner, sent as ManagerEnamy sends one.</summary>
+    public static Enmayrun SendRunner()
+    {
+        GameObject runner = UnityEngine.Object.Instantiate(ManagerEnamy.instance.enamyMove, ManagerEnamy.instance.enamyMovePosition.position, Quaternion.identity);
+        runner.transform.eulerAngles = new Vector3(0, -20, 0);
+        return runner.GetComponent<Enmayrun>();
+    }
+
+    public int Count(string text) => Output.Split('\n').Count(l => l.Trim() == text);
+
     public static GameObject Part(Component root, string name) => root.transform.Cast<Transform>().First(t => t.name == name).gameObject;
 
     public void Dispose()
     {
         Console.SetOut(console);
-        File.Delete(prefs);
+        if (ownPrefs != null) File.Delete(ownPrefs);
         Assert.Empty(Engine.errors);
     }
 }
