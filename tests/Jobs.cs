@@ -329,6 +329,8 @@ public class Jobs
         float x = item.transform.position.x;
         g.Wait(1);
         Assert.Equal(x - 1.5f, item.transform.position.x, 1);
+        for (int i = 0; i < 500 && item.transform.position.x < 20; i++) Engine.Step();
+        Assert.InRange(item.transform.position.x, 20, 25.1f);
         EnamyShoot[] alive = Game.Archers.Where(a => !a.isdie).ToArray();
         Assert.True(alive.Length >= 2);
         GameObject broken = item.transform.GetChild(2).gameObject;
