@@ -42,12 +42,19 @@ public static class Program
                 {
                     case "play": ui.OnPlay(); return true;
                     case "sound": ui.SetSound(); return true;
-                    case "howplay": ui.OpPlayOnHowPlay(); return true;
-                    case "replay": ui.Replay(); return true;
+                    case "howplay": Click(ui.GetComponent<Animator>().GetBool("hpl"), ui.OpPlayOnHowPlay); return true;
+                    case "replay": Click(ui.btnPlay.activeInHierarchy, ui.Replay); return true;
                 }
                 return false;
         }
         return false;
+    }
+
+    /// <summary>A button is clicked only while it is on screen.</summary>
+    static void Click(bool shown, Action click)
+    {
+        if (shown) click();
+        else Console.WriteLine("that button is not on screen");
     }
 
     static string OnOff(bool on) => on ? "on" : "off";
