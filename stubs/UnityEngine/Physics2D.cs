@@ -70,13 +70,14 @@ namespace UnityEngine
             for (int i = 0; i < colliders.Length; i++)
                 for (int j = i + 1; j < colliders.Length; j++)
                     if (Overlap(colliders[i], colliders[j])) now.Add((colliders[i], colliders[j]));
-            foreach ((Collider2D a, Collider2D b) in contacts.Where(p => !now.Contains(p) && !now.Contains((p.Item2, p.Item1))).ToList())
+            // Colliders keep their order from step to step, so a pair is always (earlier, later).
+            foreach ((Collider2D a, Collider2D b) in contacts.Where(p => !now.Contains(p)).ToList())
                 if (a.isTrigger || b.isTrigger)
                 {
                     if (a.gameObject) Engine.SendAll(a.gameObject, "OnTriggerExit2D", b);
                     if (b.gameObject) Engine.SendAll(b.gameObject, "OnTriggerExit2D", a);
                 }
-            foreach ((Collider2D a, Collider2D b) in now.Where(p => !contacts.Contains(p) && !contacts.Contains((p.Item2, p.Item1))).ToList())
+            foreach ((Collider2D a, Collider2D b) in now.Where(p => !contacts.Contains(p)).ToList())
             {
                 // A message sent earlier in this step may have switched one of the two off.
                 if (!a || !b || !a.enabled || !b.enabled) { now.Remove((a, b)); continue; }
