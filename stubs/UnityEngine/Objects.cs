@@ -135,7 +135,6 @@ namespace UnityEngine
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public Transform FindChild(string n) => children.FirstOrDefault(c => c.name == n);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
