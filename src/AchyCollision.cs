@@ -166,7 +166,7 @@ public class AchyCollision : MonoBehaviour {
 			
 			}
 			
-			gameObject.transform.SetParent (coll.transform);
+			parent.transform.SetParent (coll.transform);
 			transform.GetChild (0).gameObject.SetActive (true);
 			Invoke ("DestroiArchy", 3f);
 		}
@@ -199,7 +199,7 @@ public class AchyCollision : MonoBehaviour {
 			// becomes (4, 3).
 			ob.GetComponent<Rigidbody2D> ().velocity = new Vector2 (vt.x, vt.y * vt.y / 3f);
 
-		} else {
+		} else if (ob) {
 			// A part with no Rigidbody2D gets one, a fixed (1, 1) push and gravity, and its
 			// BoxCollider2D is turned off so it just falls.
 			ob.AddComponent<Rigidbody2D> ();

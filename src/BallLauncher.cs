@@ -71,7 +71,7 @@ public class BallLauncher : MonoBehaviour
 		// a is the target height minus 0.5 measured from the ball; the fall time needs a < h, or
 		// its square root is NaN.
 		float a = target.y - 0.5f - ball.position.y;
-		Vector3 b = new Vector3 (target.x - ball.position.x, target.y - ball.position.y);
+		Vector3 b = new Vector3 (target.x - ball.position.x, 0);
 		// Time is the rise to height h plus the fall from h to a, with gravity negative.
 		float time = Mathf.Sqrt (-2 * h / gravity) + Mathf.Sqrt (2 * (a - h) / gravity);
 		Vector3 initialVelocity = Vector3.up * Mathf.Sqrt (-2 * gravity * h);

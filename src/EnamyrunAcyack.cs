@@ -28,8 +28,8 @@ public class EnamyrunAcyack : MonoBehaviour
                 coll.transform.root.gameObject.GetComponent<Controil>().checkDie -= 100;
                 if (coll.transform.root.gameObject.GetComponent<Controil>().checkDie <= 0)
                 {
-                    // Sends the negative HP left to the slider animation to empty it before OnDie.
-                    Uimanager.instance.StartCoroutine(Uimanager.instance.ChanGevalueSlide(Controil.instance.checkDie));
+                    // Sends the 100 HP lost to the slider animation to empty it before OnDie.
+                    Uimanager.instance.StartCoroutine(Uimanager.instance.ChanGevalueSlide(-100));
                     coll.transform.root.gameObject.GetComponent<Controil>().OnDie();
                     coll.gameObject.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(UnityEngine.Random.Range(-focere, focere), UnityEngine.Random.Range(-focere, focere)), new Vector2(UnityEngine.Random.Range(-focereposition, focereposition), UnityEngine.Random.Range(-focereposition, focereposition)));
                 }

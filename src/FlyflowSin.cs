@@ -44,6 +44,7 @@ public class FlyflowSin : MonoBehaviour
         {
             // Once past x = -5 it jumps 30 units right to come back in from the other side.
             transform.Translate(30, 0, 0);
+            pos += transform.right * 30;
         }
     }
     public void OnEnableHp()

@@ -146,9 +146,15 @@ public class Jobs
         g.Wait(0.98f);
         Assert.Equal((archer.maxStrength % 360 + 360) % 360, archer.parent.transform.localEulerAngles.z, 1);
         Assert.Same(first, archer.archy);
+        Vector3 held = first.transform.position;
         g.Wait(0.06f);
         Assert.Null(first.transform.parent);
-        Assert.True(first.GetComponent<BallLauncher>().inshow);
+        BallLauncher launcher = first.GetComponent<BallLauncher>();
+        Assert.True(launcher.inshow);
+        // The arc peaks h above the launch point, so it leaves at sqrt(-2 g h) upward whatever the target's height.
+        Vector2 velocity = first.GetComponent<Rigidbody2D>().velocity;
+        float frames = System.MathF.Round((first.transform.position.x - held.x) / (velocity.x * 0.02f));
+        Assert.Equal(Mathf.Sqrt(-2 * launcher.gravity * launcher.h), velocity.y + 9.81f * 0.02f * frames, 2);
         Assert.Equal(1, g.Count("sound: Archy 1"));
         Assert.NotSame(first, archer.archy);
         Assert.Same(archer.parent.transform, archer.archy.transform.parent);
@@ -221,9 +227,11 @@ public class Jobs
         g.Play();
         Enmayrun runner = Game.SendRunner();
         g.Wait(1);
-        g.Hit(Game.Part(runner, "Body"));
+        GameObject body = Game.Part(runner, "Body");
+        g.Hit(body);
         Assert.Equal(1, runner.checkdie);
         Assert.Equal(1, g.Count("sound: hit 1"));
+        Assert.True(body.transform.Cast<Transform>().Single().GetComponent<Arrow>());
         g.Hit(Game.Part(runner, "dead"));
         Assert.Equal(3, runner.checkdie);
         Assert.Equal(1, Game.Ui.score);
@@ -251,6 +259,8 @@ public class Jobs
         Assert.False(effect);
         g.Wait(2.8f);
         Assert.Equal(x, runner.transform.position.x);
+        Assert.Equal(0, Game.Ui.sliderHp.value);
+        Assert.Equal(Color.red, Game.Ui.imgSlider.color);
         g.Wait(0.3f);
         Assert.True(runner.transform.position.x < x);
     }
