@@ -235,7 +235,7 @@ public class EnamyShoot : MonoBehaviour
         {
             // Reload: a new arrow is made from the prefab and kept still (no gravity, no velocity)
             // until Shot launches it.
-            GameObject newAchy = Instantiate(preab) as GameObject;
+            GameObject newAchy = Instantiate(preab);
             newAchy.GetComponent<Rigidbody2D>().gravityScale = 0;
             newAchy.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
             newAchy.transform.SetParent(parent.transform);

@@ -35,7 +35,7 @@ public class EnamyrunAcyack : MonoBehaviour
                 }
             }
             Manageritem.instance.CheckHp(transform.position);
-            GameObject effct = Instantiate(instanceefct, transform.position, Quaternion.identity) as GameObject;
+            GameObject effct = Instantiate(instanceefct, transform.position, Quaternion.identity);
             Destroy(effct, 1);
         }
 

@@ -53,7 +53,7 @@ public class ManagerEnamy : MonoBehaviour
             {
                 rd = Random.RandomRange(0, tranformEnamy.Count);
             }
-            GameObject MakeEnamy = Instantiate(enamy, tranformEnamy[rd].position, Quaternion.identity) as GameObject;
+            GameObject MakeEnamy = Instantiate(enamy, tranformEnamy[rd].position, Quaternion.identity);
             MakeEnamy.GetComponent<EnamyShoot>().instantiatePositon = tranformEnamy[rd];
             // A point that is taken leaves the list until EnamyShoot.OnDie adds it back.
             tranformEnamy.Remove(tranformEnamy[rd]);
@@ -61,7 +61,7 @@ public class ManagerEnamy : MonoBehaviour
             check++;
             if (check % 10 == 0)
             {
-                GameObject newMovePlatfore = Instantiate(enamyMove, enamyMovePosition.position, Quaternion.identity) as GameObject;
+                GameObject newMovePlatfore = Instantiate(enamyMove, enamyMovePosition.position, Quaternion.identity);
                 newMovePlatfore.transform.eulerAngles = new Vector3(0, -20, 0);
             }
         }
