@@ -28,7 +28,7 @@ public class AchyCollision : MonoBehaviour {
 
 			// Clearing inshot stops Arrow.Update from turning the arrow toward a velocity it no
 			// longer has.
-			parent.gameObject.GetComponent<Arrow> ().inshot = false;
+			parent.GetComponent<Arrow> ().inshot = false;
 			parent.GetComponent<Rigidbody2D> ().gravityScale = 0f;
 			// Parenting the arrow to the struck part keeps it stuck there as the body moves or
 			// falls apart.
@@ -124,7 +124,7 @@ public class AchyCollision : MonoBehaviour {
 		// On a wall the arrow only stops and is cleared after 3 seconds; it does no damage.
 		if (coll.gameObject.CompareTag ("tuong")) {
 			SoundManager.Instance.GetSoundWall ();
-			parent.gameObject.GetComponent<Arrow> ().inshot = false;
+			parent.GetComponent<Arrow> ().inshot = false;
 			if (parent.GetComponent<Rigidbody2D> ()) {
 				parent.GetComponent<Rigidbody2D> ().gravityScale = 0f;
 				parent.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
@@ -135,7 +135,7 @@ public class AchyCollision : MonoBehaviour {
 
 		if (coll.gameObject.CompareTag ("enamurun")) {
 			SoundManager.Instance.GetSoundHit ();
-			parent.gameObject.GetComponent<Arrow> ().inshot = false;
+			parent.GetComponent<Arrow> ().inshot = false;
 			gameObject.GetComponent<BoxCollider2D> ().enabled = false;
 	
 			if (parent.GetComponent<Rigidbody2D> ()) {
@@ -144,22 +144,22 @@ public class AchyCollision : MonoBehaviour {
 				// On a runner dieAll adds 6, the part named "dead" adds 2, any other part adds 1;
 				// it dies once the count reaches hPmax.
 				if (dieAll == true) {
-					coll.gameObject.transform.root.gameObject.GetComponent<Enmayrun> ().checkdie += 6;
+					coll.transform.root.gameObject.GetComponent<Enmayrun> ().checkdie += 6;
 			
 				} else {
 					if (coll.gameObject.name == "dead") {
-						coll.gameObject.transform.root.gameObject.GetComponent<Enmayrun> ().checkdie += 2;
+						coll.transform.root.gameObject.GetComponent<Enmayrun> ().checkdie += 2;
 					} else {
-						coll.gameObject.transform.root.gameObject.GetComponent<Enmayrun> ().checkdie++;
+						coll.transform.root.gameObject.GetComponent<Enmayrun> ().checkdie++;
 					}
 			
 				
 			
 			
 				}
-				if (coll.gameObject.transform.root.gameObject.GetComponent<Enmayrun> ().checkdie >= coll.gameObject.transform.root.gameObject.GetComponent<Enmayrun> ().hPmax) {
+				if (coll.transform.root.gameObject.GetComponent<Enmayrun> ().checkdie >= coll.transform.root.gameObject.GetComponent<Enmayrun> ().hPmax) {
 					
-					coll.gameObject.transform.root.gameObject.GetComponent<Enmayrun> ().Ondie ();
+					coll.transform.root.gameObject.GetComponent<Enmayrun> ().Ondie ();
 
 				}
 			

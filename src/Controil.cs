@@ -208,8 +208,7 @@ public class Controil : MonoBehaviour {
 							moveacheed = 0.4f;
 						}
 				
-						float mv = -moveacheed;
-						ob.transform.localPosition = new Vector3 (0, 0, mv);
+						ob.transform.localPosition = new Vector3 (0, 0, -moveacheed);
 						parent.transform.localEulerAngles = new Vector3 (0, 0, AngleBetweenVector2 (pointst, PointCheck.position) - 180);
 					}
 				}

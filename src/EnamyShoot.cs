@@ -82,8 +82,7 @@ public class EnamyShoot : MonoBehaviour
             {
 
                 Manageritem.instance.ShowItemKillAll(transform.position);
-                // This is the same component as this; it only clears this enemy's own haveitem.
-                GetComponent<EnamyShoot>().haveitem = false;
+                haveitem = false;
                 GetComponent<Animator>().enabled = false;
 
                 transform.FindChild("Canvas").gameObject.SetActive(false);

@@ -51,11 +51,9 @@ public class Uimanager : MonoBehaviour
         PlayerPrefs.Save();
 
         int cc = 0;
-        int a = 5;
-        int b = 5;
-        for (int i = 0; i < a; i++)
+        for (int i = 0; i < 5; i++)
         {
-            for (int j = 0; j < b; j++)
+            for (int j = 0; j < 5; j++)
             {
                 if (i > 2 || j < 3)
                 {
