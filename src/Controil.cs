@@ -192,7 +192,7 @@ public class Controil : MonoBehaviour {
 					}
 
 					Shot ();
-					ob.transform.localPosition = new Vector3 (0, 0, 0);
+					ob.transform.localPosition = Vector3.zero;
 			
 
 				}

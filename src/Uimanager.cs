@@ -184,7 +184,7 @@ public class Uimanager : MonoBehaviour
                 txtScore.transform.localScale += new Vector3(-sc, -sc, -sc);
             }
         }
-        txtScore.transform.localScale = new Vector3(1, 1, 1);
+        txtScore.transform.localScale = Vector3.one;
         yield return new WaitForSeconds(1f);
         ob.SetActive(false);
     }
