@@ -68,14 +68,14 @@ public class BallLauncher : MonoBehaviour
 
 	LaunchData CalculateLaunchData ()
 	{
-		// a is the target height minus 0.5 measured from the ball; the fall time needs a < h, or
-		// its square root is NaN.
-		float a = target.y - 0.5f - ball.position.y;
-		Vector3 b = new Vector3 (target.x - ball.position.x, 0);
-		// Time is the rise to height h plus the fall from h to a, with gravity negative.
-		float time = Mathf.Sqrt (-2 * h / gravity) + Mathf.Sqrt (2 * (a - h) / gravity);
+		// displacementY is the target height minus 0.5 measured from the ball; the fall time needs
+		// displacementY < h, or its square root is NaN.
+		float displacementY = target.y - 0.5f - ball.position.y;
+		Vector3 displacementX = new Vector3 (target.x - ball.position.x, 0);
+		// Time is the rise to height h plus the fall from h to displacementY, with gravity negative.
+		float time = Mathf.Sqrt (-2 * h / gravity) + Mathf.Sqrt (2 * (displacementY - h) / gravity);
 		Vector3 initialVelocity = Vector3.up * Mathf.Sqrt (-2 * gravity * h);
-		Vector3 initialVelocityXZ = b / time;
+		Vector3 initialVelocityXZ = displacementX / time;
 
 		return new LaunchData (initialVelocityXZ + initialVelocity * -Mathf.Sign (gravity), time);
 	}
@@ -97,10 +97,10 @@ public class BallLauncher : MonoBehaviour
 
 	public Vector2 GetPosition ()
 	{
-		// The value is a whole number 0 to 3, so a <= 1 has about half odds of the near range
+		// The value is a whole number 0 to 3, so roll <= 1 has about half odds of the near range
 		// -3..-1.
-		float a = Random.Range (0, 4);
-		if (a <= 1) {
+		float roll = Random.Range (0, 4);
+		if (roll <= 1) {
 			distin = Random.Range (-3, 0);
 		} else {
 			distin = Random.Range (-7, 2.5f);
@@ -109,11 +109,11 @@ public class BallLauncher : MonoBehaviour
 		target = new Vector2 (distin, 0);
 		h = Random.Range (0.5f, 5f);
 		
-		LaunchData lj = CalculateLaunchData ();
+		LaunchData launchData = CalculateLaunchData ();
 
 		// Returns the point reached after one tenth of the flight time, not the landing point.
-		float simulationTime = 0.1f * lj.timeToTarget;
-		Vector2 displacement = lj.initialVelocity * simulationTime + Vector3.up * gravity * simulationTime * simulationTime / 2f;
+		float simulationTime = 0.1f * launchData.timeToTarget;
+		Vector2 displacement = launchData.initialVelocity * simulationTime + Vector3.up * gravity * simulationTime * simulationTime / 2f;
 		Vector2 drawPoint = ball.position + displacement;
 		return drawPoint;
 	}

@@ -67,12 +67,12 @@ public class FlyflowSin : MonoBehaviour
     {
 
     }
-    int xx;
+    int destroyCalls;
     public void OnDestroyOb()
     {
         // The counter makes the effect and the destroy happen only on the first call.
-        xx++;
-        if (xx == 1)
+        destroyCalls++;
+        if (destroyCalls == 1)
         {
             transform.GetChild(2).gameObject.SetActive(true);
             // Child 2 is unparented so the effect keeps going after this object is destroyed.

@@ -53,16 +53,16 @@ public class ManagerEnamy : MonoBehaviour
             {
                 rd = Random.RandomRange(0, tranformEnamy.Count);
             }
-            GameObject MakeEnamy = Instantiate(enamy, tranformEnamy[rd].position, Quaternion.identity);
-            MakeEnamy.GetComponent<EnamyShoot>().instantiatePositon = tranformEnamy[rd];
+            GameObject newEnamy = Instantiate(enamy, tranformEnamy[rd].position, Quaternion.identity);
+            newEnamy.GetComponent<EnamyShoot>().instantiatePositon = tranformEnamy[rd];
             // A point that is taken leaves the list until EnamyShoot.OnDie adds it back.
             tranformEnamy.Remove(tranformEnamy[rd]);
-            enamyOnSceen.Add(MakeEnamy);
+            enamyOnSceen.Add(newEnamy);
             check++;
             if (check % 10 == 0)
             {
-                GameObject newMovePlatfore = Instantiate(enamyMove, enamyMovePosition.position, Quaternion.identity);
-                newMovePlatfore.transform.eulerAngles = new Vector3(0, -20, 0);
+                GameObject newEnamyMove = Instantiate(enamyMove, enamyMovePosition.position, Quaternion.identity);
+                newEnamyMove.transform.eulerAngles = new Vector3(0, -20, 0);
             }
         }
         Invoke("MakeEnamy", speedDelay);

@@ -23,11 +23,11 @@ public class SoundManager : MonoBehaviour
         GetSoundData("hit", hit);
         GetSoundData("score", score);
     }
-    void GetSoundData(string name, List<AudioSource> OB)
+    void GetSoundData(string name, List<AudioSource> pool)
     {
-        foreach (Transform C in transform.FindChild(name))
+        foreach (Transform child in transform.FindChild(name))
         {
-            OB.Add(C.GetComponent<AudioSource>());
+            pool.Add(child.GetComponent<AudioSource>());
         }
 
     }
