@@ -61,11 +61,11 @@ public class AchyCollision : MonoBehaviour {
 				}
 			
 				if (coll.transform.root && coll.transform.root.gameObject.GetComponent<EnamyShoot> ()) {
-					// GetAchy runs for every hit from checkdie 2 up, but OnDie is called only when
+					// KnockLoose runs for every hit from checkdie 2 up, but OnDie is called only when
 					// the count is exactly 2, so a later hit does not kill again.
 					if (coll.transform.root.gameObject.GetComponent<EnamyShoot> ().checkdie >= 2) {
 						
-						StartCoroutine (GetAchy (coll.gameObject, parent.GetComponent<Rigidbody2D> ().velocity));
+						StartCoroutine (KnockLoose (coll.gameObject, parent.GetComponent<Rigidbody2D> ().velocity));
 						if (coll.transform.root.gameObject.GetComponent<EnamyShoot> ().checkdie == 2) {
 						
 							coll.transform.root.gameObject.GetComponent<EnamyShoot> ().OnDie ();
@@ -76,10 +76,10 @@ public class AchyCollision : MonoBehaviour {
 					}
 					if (coll.transform.root.gameObject) {
 						if (coll.transform.root.gameObject.GetComponent<EnamyShoot> ()) {
-							// Exactly 4 calls OndesTroid, e.g. two dieAll hits (2 + 2) or four
+							// Exactly 4 calls OnDestroid, e.g. two dieAll hits (2 + 2) or four
 							// normal hits.
 							if (coll.transform.root.gameObject.GetComponent<EnamyShoot> ().checkdie == 4) {
-								coll.transform.root.gameObject.GetComponent<EnamyShoot> ().OndesTroid ();
+								coll.transform.root.gameObject.GetComponent<EnamyShoot> ().OnDestroid ();
 							}
 						}
 					
@@ -89,7 +89,7 @@ public class AchyCollision : MonoBehaviour {
 					if (coll.gameObject.name == "H" && coll.transform.root.gameObject.GetComponent<EnamyShoot> ().checkdie < 4) {
 						if (coll.transform.root.gameObject.GetComponent<EnamyShoot> ()) {
 							coll.transform.root.gameObject.GetComponent<EnamyShoot> ().OnDie ();
-							StartCoroutine (GetAchy (coll.gameObject, parent.GetComponent<Rigidbody2D> ().velocity));
+							StartCoroutine (KnockLoose (coll.gameObject, parent.GetComponent<Rigidbody2D> ().velocity));
 						}
 					
 					
@@ -99,7 +99,7 @@ public class AchyCollision : MonoBehaviour {
 			} else {
 				if (coll.gameObject.name != "CH") {
 				
-					StartCoroutine (GetAchy (coll.gameObject, parent.GetComponent<Rigidbody2D> ().velocity));
+					StartCoroutine (KnockLoose (coll.gameObject, parent.GetComponent<Rigidbody2D> ().velocity));
 				}
 
 			}
@@ -107,18 +107,18 @@ public class AchyCollision : MonoBehaviour {
 
 			// A "CH" part never shows the hit effect and is always knocked loose, enemy or not.
 			if (coll.gameObject.name == "CH") {
-				StartCoroutine (GetAchy (coll.gameObject, parent.GetComponent<Rigidbody2D> ().velocity));
+				StartCoroutine (KnockLoose (coll.gameObject, parent.GetComponent<Rigidbody2D> ().velocity));
 			}
 		
 		
-			// The Rigidbody2D is removed last because the GetAchy calls above read its velocity
+			// The Rigidbody2D is removed last because the KnockLoose calls above read its velocity
 			// first.
 			parent.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
 			Destroy (parent.GetComponent<Rigidbody2D> ());
 			// Turning off this trigger keeps the stuck arrow from hitting anything else in the 3
 			// seconds before it is destroyed.
 			gameObject.GetComponent<BoxCollider2D> ().enabled = false;
-			Invoke ("DestroiArchy", 3f);
+			Invoke ("DestroyArchy", 3f);
 		}//tuong
 
 		// On a wall the arrow only stops and is cleared after 3 seconds; it does no damage.
@@ -130,7 +130,7 @@ public class AchyCollision : MonoBehaviour {
 				parent.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
 				Destroy (parent.GetComponent<Rigidbody2D> ());
 			}
-			Invoke ("DestroiArchy", 3f);
+			Invoke ("DestroyArchy", 3f);
 		}
 
 		if (coll.gameObject.CompareTag ("enamurun")) {
@@ -168,7 +168,7 @@ public class AchyCollision : MonoBehaviour {
 			
 			parent.transform.SetParent (coll.transform);
 			transform.GetChild (0).gameObject.SetActive (true);
-			Invoke ("DestroiArchy", 3f);
+			Invoke ("DestroyArchy", 3f);
 		}
 
 		if (coll.gameObject.CompareTag ("hp")) {
@@ -184,7 +184,7 @@ public class AchyCollision : MonoBehaviour {
 	/// <summary>
 	/// Destroys the whole arrow, not only this child.
 	/// </summary>
-	private void DestroiArchy () {
+	private void DestroyArchy () {
 		Destroy (parent);
 
 	}
@@ -192,7 +192,7 @@ public class AchyCollision : MonoBehaviour {
 	/// <summary>
 	/// The zero wait puts the push off until a later frame, after the hit has been handled.
 	/// </summary>
-	IEnumerator GetAchy (GameObject ob, Vector2 vt) {
+	IEnumerator KnockLoose (GameObject ob, Vector2 vt) {
 		yield return new WaitForSeconds (0f);
 		if (ob && ob.GetComponent<Rigidbody2D> ()) {
 			// The vertical speed is squared, so it always points upward: a velocity of (4, -3)

@@ -15,7 +15,7 @@ public class EnamyShoot : MonoBehaviour
     public GameObject preab;
     public GameObject parent;
     public GameObject groud;
-    private Vector2 posttionlockat;
+    private Vector2 positionLookAt;
     public List<GameObject> listachy = new List<GameObject>();
     private Vector2 backtaget;
     public bool GetShot;
@@ -41,7 +41,7 @@ public class EnamyShoot : MonoBehaviour
 
         // Random 1 to 3 second start so enemies spawned together do not all fire on the same
         // frame.
-        Invoke("EnbleShot", UnityEngine.Random.Range(1f, 3f));
+        Invoke("EnableShot", UnityEngine.Random.Range(1f, 3f));
 
 
 
@@ -102,7 +102,7 @@ public class EnamyShoot : MonoBehaviour
                     {
                         AllBody[i].GetComponent<Rigidbody2D>().isKinematic = false;
                     }
-                    // Limbs are put under the root so that destroying the root in OndesTroid also
+                    // Limbs are put under the root so that destroying the root in OnDestroid also
                     // removes any limb still alive.
                     AllBody[i].transform.SetParent(gameObject.transform);
                 }
@@ -137,19 +137,19 @@ public class EnamyShoot : MonoBehaviour
 
             }
             isdie = true;
-            Invoke("OndesTroid", 3.2f);
+            Invoke("OnDestroid", 3.2f);
             // The spawn point goes back into the free list and the enemy leaves the on-screen
             // list, which lets MakeEnamy use this spot again.
             ManagerEnamy.instance.tranformEnamy.Add(instantiatePositon);
             ManagerEnamy.instance.enamyOnSceen.Remove(gameObject);
-            Invoke("DesTroiGroud", 1f);
+            Invoke("DropGround", 1f);
         }
     }
     /// <summary>
     /// Runs three times on a timer: at 3.2 s the joints come loose, 4 s later the parts start to
     /// fade, and 5 s after that the root is destroyed.
     /// </summary>
-    public void OndesTroid()
+    public void OnDestroid()
     {
         diecheckdestrid++;
         if (diecheckdestrid == 1)
@@ -178,7 +178,7 @@ public class EnamyShoot : MonoBehaviour
                 archy.transform.SetParent(null);
 
             }
-            Invoke("OndesTroid", 4f);
+            Invoke("OnDestroid", 4f);
         }
         if (diecheckdestrid == 2)
         {
@@ -193,7 +193,7 @@ public class EnamyShoot : MonoBehaviour
                 }
 
             }
-            Invoke("OndesTroid", 5);
+            Invoke("OnDestroid", 5);
         }
         if (diecheckdestrid == 3)
         {
@@ -202,7 +202,7 @@ public class EnamyShoot : MonoBehaviour
         }
 
     }
-    private void DesTroiGroud()
+    private void DropGround()
     {
         groud.AddComponent<Rigidbody2D>();
         groud.transform.Rotate(0, 0, UnityEngine.Random.Range(-10, 10));
@@ -245,7 +245,7 @@ public class EnamyShoot : MonoBehaviour
             newAchy.GetComponent<BallLauncher>().inshow = false;
             newAchy.SetActive(true);
             archy = newAchy;
-            Invoke("EnbleShot", 2);
+            Invoke("EnableShot", 2);
         }
 
     }
@@ -253,7 +253,7 @@ public class EnamyShoot : MonoBehaviour
     /// Starts an aim: for one second Update turns the bow toward maxStrength, then Shot fires after
     /// one second.
     /// </summary>
-    void EnbleShot()
+    void EnableShot()
     {
         if (!isdie)
         {
@@ -264,10 +264,10 @@ public class EnamyShoot : MonoBehaviour
             archy.transform.localEulerAngles = new Vector3(0, -90, 0);
             archy.GetComponent<BallLauncher>().enabled = true;
             archy.transform.GetChild(0).GetComponent<BoxCollider2D>().enabled = true;
-            posttionlockat = archy.GetComponent<BallLauncher>().GetPosition();
+            positionLookAt = archy.GetComponent<BallLauncher>().GetPosition();
             // Aim angle from the bow pivot to the target, minus 180 because the bow faces back. A
             // target straight to the right (0°) gives -180.
-            maxStrength = AngleBetweenVector2(parent.transform.position, posttionlockat) - 180;
+            maxStrength = AngleBetweenVector2(parent.transform.position, positionLookAt) - 180;
 
             speedmoveachy = archy.GetComponent<BallLauncher>().GetData();
             Invoke("Shot", 1f);

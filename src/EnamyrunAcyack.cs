@@ -29,7 +29,7 @@ public class EnamyrunAcyack : MonoBehaviour
                 if (coll.transform.root.gameObject.GetComponent<Controil>().checkDie <= 0)
                 {
                     // Sends the 100 HP lost to the slider animation to empty it before OnDie.
-                    Uimanager.instance.StartCoroutine(Uimanager.instance.ChanGevalueSlide(-100));
+                    Uimanager.instance.StartCoroutine(Uimanager.instance.ChangeValueSlide(-100));
                     coll.transform.root.gameObject.GetComponent<Controil>().OnDie();
                     coll.gameObject.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(UnityEngine.Random.Range(-focere, focere), UnityEngine.Random.Range(-focere, focere)), new Vector2(UnityEngine.Random.Range(-focereposition, focereposition), UnityEngine.Random.Range(-focereposition, focereposition)));
                 }

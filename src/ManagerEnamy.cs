@@ -21,11 +21,11 @@ public class ManagerEnamy : MonoBehaviour
     {
         Debug.Log("dfđfg");
         instance = this;
-        GetArChyPositon();
+        GetArchyPosition();
         Invoke("MakeEnamy", 10f);
     }
 
-    void GetArChyPositon()
+    void GetArchyPosition()
     {
         foreach (Transform point in transform)
         {
@@ -77,7 +77,7 @@ public class ManagerEnamy : MonoBehaviour
         tranformEnamy.Clear();
         enamyOnSceen.Clear();
         check = 0;
-        GetArChyPositon();
+        GetArchyPosition();
     }
 
 }

@@ -110,7 +110,7 @@ public class Uimanager : MonoBehaviour
     /// Moves the slider one step every 5 ms, so +100 fills it over about half a second; red means a
     /// loss, green a gain.
     /// </summary>
-    public IEnumerator ChanGevalueSlide(int value)
+    public IEnumerator ChangeValueSlide(int value)
     {
         if (value < 0)
         {
@@ -220,14 +220,14 @@ public class Uimanager : MonoBehaviour
         txtScore.gameObject.SetActive(true);
         AdmodADS.instance.Hidebaner();
         PaneLost.SetActive(false);
-        StartCoroutine(DeayOnRePlay());
+        StartCoroutine(DelayOnRePlay());
         score = 0;
         txtScore.text = score.ToString();
-        StartCoroutine(ChanGevalueSlide(100));
+        StartCoroutine(ChangeValueSlide(100));
         GetComponent<Animator>().SetBool("newBest", false);
         btnPlay.SetActive(false);
     }
-    IEnumerator DeayOnRePlay()
+    IEnumerator DelayOnRePlay()
     {
         isPlay = false;
         if (Controil.instance)
