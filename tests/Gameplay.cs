@@ -4,13 +4,13 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One short test a job of shared/JOBS.md, through the scene that play builds.</summary>
-public class Jobs
+/// <summary>One short test for each thing a player does, through the scene that play builds.</summary>
+public class Gameplay
 {
     static Vector2 Flat(Vector3 v) => v;
 
     [Fact]
-    public void J1_FirstStartWritesDefaultsPlayShowsTheTutorialOnce()
+    public void FirstStartWritesDefaultsPlayShowsTheTutorialOnce()
     {
         string prefs = Game.NewFile();
         using (Game g = new Game(prefs))
@@ -42,7 +42,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J2_SoundOffIsSavedSilencesAndHoldsAtTheNextStart()
+    public void SoundOffIsSavedSilencesAndHoldsAtTheNextStart()
     {
         string prefs = Game.NewFile();
         using (Game g = new Game(prefs))
@@ -68,7 +68,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J3_DragTurnsTheBowPullsTheStringAndShootsThenReloads()
+    public void DragTurnsTheBowPullsTheStringAndShootsThenReloads()
     {
         using Game g = new Game();
         g.Play();
@@ -108,7 +108,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J4_ArchersComeAfterTenSecondsOnFreePointsAndEveryTenthBringsARunner()
+    public void ArchersComeAfterTenSecondsOnFreePointsAndEveryTenthBringsARunner()
     {
         using Game g = new Game();
         g.Wait(10.2f);
@@ -134,7 +134,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J5_AnArcherAimsShootsAnArcAndReloads()
+    public void AnArcherAimsShootsAnArcAndReloads()
     {
         using Game g = new Game();
         g.Play();
@@ -168,7 +168,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J6_TwoHitsKillAnArcherWhoFallsAndClearsInThreeStages()
+    public void TwoHitsKillAnArcherWhoFallsAndClearsInThreeStages()
     {
         using Game g = new Game();
         g.Play();
@@ -206,7 +206,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J7_AnArrowStopsAtAWallAndGoesAfterThreeSeconds()
+    public void AnArrowStopsAtAWallAndGoesAfterThreeSeconds()
     {
         using Game g = new Game();
         g.Play();
@@ -221,7 +221,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J8_HitsOnARunnerCountOneOrTwoOnItsHeadUntilItDies()
+    public void HitsOnARunnerCountOneOrTwoOnItsHeadUntilItDies()
     {
         using Game g = new Game();
         g.Play();
@@ -244,7 +244,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J9_ARunnerStopsAtThePlayerHitsForAHundredAndRunsOn()
+    public void ARunnerStopsAtThePlayerHitsForAHundredAndRunsOn()
     {
         using Game g = new Game();
         g.Play();
@@ -266,7 +266,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J10_DeathShowsTheLoseScreenWithKillsAndANewBest()
+    public void DeathShowsTheLoseScreenWithKillsAndANewBest()
     {
         using Game g = new Game();
         g.Play();
@@ -295,7 +295,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J11_ReplayRebuildsThePlayerClearsTheFieldAndSpawnsAgain()
+    public void ReplayRebuildsThePlayerClearsTheFieldAndSpawnsAgain()
     {
         using Game g = new Game();
         g.Play();
@@ -326,7 +326,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J12_TheKillAllItemDriftsWrapsAndKillsEveryArcherWhenShot()
+    public void TheKillAllItemDriftsWrapsAndKillsEveryArcherWhenShot()
     {
         using Game g = new Game();
         g.Play();
@@ -356,7 +356,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J13_TheHpPickupComesBackAfterASurvivedTouchAndHidesWhenShot()
+    public void TheHpPickupComesBackAfterASurvivedTouchAndHidesWhenShot()
     {
         using Game g = new Game();
         GameObject hp = Manageritem.instance.itemHp;
@@ -374,7 +374,7 @@ public class Jobs
     }
 
     [Fact]
-    public void J14_AHandThatLeavesTheBodyCollidesAndAPlayerPartFallsFromRest()
+    public void AHandThatLeavesTheBodyCollidesAndAPlayerPartFallsFromRest()
     {
         using Game g = new Game();
         g.Play();
