@@ -8,7 +8,7 @@ public class BallLauncher : MonoBehaviour
 	public bool debugPath;
 	float tagetCheck;
 	public bool inshow;
-	private float distin;
+	private float distance;
 
 	public float h = 25f;
 	public float gravity = -18f;
@@ -101,12 +101,12 @@ public class BallLauncher : MonoBehaviour
 		// -3..-1.
 		float roll = Random.Range (0, 4);
 		if (roll <= 1) {
-			distin = Random.Range (-3, 0);
+			distance = Random.Range (-3, 0);
 		} else {
-			distin = Random.Range (-7, 2.5f);
+			distance = Random.Range (-7, 2.5f);
 		}
 	
-		target = new Vector2 (distin, 0);
+		target = new Vector2 (distance, 0);
 		h = Random.Range (0.5f, 5f);
 		
 		LaunchData launchData = CalculateLaunchData ();
@@ -122,6 +122,6 @@ public class BallLauncher : MonoBehaviour
 	{
 	
 		// A rough size of the throw: peak height plus how far the target is along x.
-		return Mathf.Abs (h) + Mathf.Abs (distin);
+		return Mathf.Abs (h) + Mathf.Abs (distance);
 	}
 }

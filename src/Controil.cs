@@ -37,8 +37,8 @@ public class Controil : MonoBehaviour {
 	public List<GameObject> Listarrchy = new List<GameObject> ();
 	public List<GameObject> AllBody = new List<GameObject> ();
 	public Transform ob;
-	private float focere = 50f;
-	private float focereposition = 1f;
+	private float force = 50f;
+	private float forcePosition = 1f;
 
 	void Start () {
 		// Only one instance is kept; the last one to start becomes instance.
@@ -80,14 +80,14 @@ public class Controil : MonoBehaviour {
 			cung.GetComponent<EdgeCollider2D> ().enabled = true;
 			// The bow and the arrow in hand each get a random push of up to 50 per axis, at a
 			// point up to 1 from their centre.
-			cung.GetComponent<Rigidbody2D> ().AddForceAtPosition (new Vector2 (Random.Range (-focere, focere), Random.Range (-focere, focere)), new Vector2 (Random.Range (-focereposition, focereposition), Random.Range (-focereposition, focereposition)));
+			cung.GetComponent<Rigidbody2D> ().AddForceAtPosition (new Vector2 (Random.Range (-force, force), Random.Range (-force, force)), new Vector2 (Random.Range (-forcePosition, forcePosition), Random.Range (-forcePosition, forcePosition)));
 			if (!arrchy.GetComponent<Rigidbody2D> ()) {
 				arrchy.AddComponent<Rigidbody2D> ();
 				
 			}
 
 			arrchy.GetComponent<Rigidbody2D> ().gravityScale = 1f;
-			arrchy.GetComponent<Rigidbody2D> ().AddForceAtPosition (new Vector2 (Random.Range (-focere, focere), Random.Range (-focere, focere)), new Vector2 (Random.Range (-focereposition, focereposition), Random.Range (-focereposition, focereposition)));
+			arrchy.GetComponent<Rigidbody2D> ().AddForceAtPosition (new Vector2 (Random.Range (-force, force), Random.Range (-force, force)), new Vector2 (Random.Range (-forcePosition, forcePosition), Random.Range (-forcePosition, forcePosition)));
 
 
 			isdie = true;

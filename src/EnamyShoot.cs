@@ -30,8 +30,8 @@ public class EnamyShoot : MonoBehaviour
     public bool isdie;
     public List<GameObject> hpEffct = new List<GameObject>();
     public int checkdie = 0;
-    private float focere = 50;
-    private float focereposition = 1;
+    private float force = 50;
+    private float forcePosition = 1;
     private int diecheckdestrid = 0;
     private bool addScore = true;
     // Use this for initialization
@@ -120,7 +120,7 @@ public class EnamyShoot : MonoBehaviour
             {
                 cung.AddComponent<Rigidbody2D>();
                 cung.GetComponent<EdgeCollider2D>().enabled = true;
-                cung.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(UnityEngine.Random.Range(-focere, focere), UnityEngine.Random.Range(10f, focere)), new Vector2(UnityEngine.Random.Range(-focereposition, focereposition), UnityEngine.Random.Range(-focereposition, focereposition)));
+                cung.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(UnityEngine.Random.Range(-force, force), UnityEngine.Random.Range(10f, force)), new Vector2(UnityEngine.Random.Range(-forcePosition, forcePosition), UnityEngine.Random.Range(-forcePosition, forcePosition)));
 
 
             }
@@ -133,7 +133,7 @@ public class EnamyShoot : MonoBehaviour
                 // BallLauncher is added disabled, so the dropped arrow cannot be launched again.
                 archy.AddComponent<BallLauncher>().enabled = false;
                 archy.GetComponent<Rigidbody2D>().gravityScale = 1;
-                archy.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(UnityEngine.Random.Range(-focere, focere), UnityEngine.Random.Range(-focere, focere)), new Vector2(UnityEngine.Random.Range(-focereposition, focereposition), UnityEngine.Random.Range(-focereposition, focereposition)));
+                archy.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(UnityEngine.Random.Range(-force, force), UnityEngine.Random.Range(-force, force)), new Vector2(UnityEngine.Random.Range(-forcePosition, forcePosition), UnityEngine.Random.Range(-forcePosition, forcePosition)));
 
             }
             isdie = true;
@@ -209,15 +209,15 @@ public class EnamyShoot : MonoBehaviour
     }
 
 
-    IEnumerator DelayDestroid(GameObject objeck, float time)
+    IEnumerator DelayDestroid(GameObject part, float time)
     {
 
         yield return new WaitForSeconds(time);
         // Making it a trigger lets the part fall through the ground for one second before it is
         // destroyed.
-        objeck.GetComponent<Collider2D>().isTrigger = true;
+        part.GetComponent<Collider2D>().isTrigger = true;
         yield return new WaitForSeconds(1f);
-        Destroy(objeck);
+        Destroy(part);
     }
     void RandumPosition()
     {

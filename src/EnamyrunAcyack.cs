@@ -7,8 +7,8 @@ using UnityEngine;
 public class EnamyrunAcyack : MonoBehaviour
 {
     public GameObject instanceefct;
-    float focere = 5000;
-    float focereposition = 1;
+    float force = 5000;
+    float forcePosition = 1;
     // Use this for initialization
     void Start()
     {
@@ -31,7 +31,7 @@ public class EnamyrunAcyack : MonoBehaviour
                     // Sends the 100 HP lost to the slider animation to empty it before OnDie.
                     Uimanager.instance.StartCoroutine(Uimanager.instance.ChangeValueSlide(-100));
                     coll.transform.root.gameObject.GetComponent<Controil>().OnDie();
-                    coll.gameObject.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(UnityEngine.Random.Range(-focere, focere), UnityEngine.Random.Range(-focere, focere)), new Vector2(UnityEngine.Random.Range(-focereposition, focereposition), UnityEngine.Random.Range(-focereposition, focereposition)));
+                    coll.gameObject.GetComponent<Rigidbody2D>().AddForceAtPosition(new Vector2(UnityEngine.Random.Range(-force, force), UnityEngine.Random.Range(-force, force)), new Vector2(UnityEngine.Random.Range(-forcePosition, forcePosition), UnityEngine.Random.Range(-forcePosition, forcePosition)));
                 }
             }
             Manageritem.instance.CheckHp(transform.position);

@@ -7,8 +7,8 @@ using UnityEngine;
 public class Enmayrun : MonoBehaviour
 {
     public float speed;
-    float focere = 100;
-    float focereposition = 1;
+    float force = 100;
+    float forcePosition = 1;
     public int hPmax;
     public Animator amin;
     public GameObject ax;

@@ -28,7 +28,7 @@ public class Uimanager : MonoBehaviour
     public GameObject setSound;
     int checkADS;
     int count;
-    private float sc = 0.1f;
+    private float scaleStep = 0.1f;
     int adsD = 1;
     void Awake()
     {
@@ -177,11 +177,11 @@ public class Uimanager : MonoBehaviour
             yield return new WaitForSeconds(0.002f);
             if (i < 7)
             {
-                txtScore.transform.localScale += new Vector3(sc, sc, sc);
+                txtScore.transform.localScale += new Vector3(scaleStep, scaleStep, scaleStep);
             }
             else
             {
-                txtScore.transform.localScale += new Vector3(-sc, -sc, -sc);
+                txtScore.transform.localScale += new Vector3(-scaleStep, -scaleStep, -scaleStep);
             }
         }
         txtScore.transform.localScale = Vector3.one;
